@@ -53,7 +53,7 @@ namespace IXRARIO.Platform.Common
                                 // The serializer leaves the stream at its end, so it is rewound
                                 // before reading; without this ReadToEnd returns an empty string.
                                 streamReader.BaseStream.Position = 0;
-                                data = streamReader.ReadToEnd();
+                                data = (result == true) ? streamReader.ReadToEnd() : null;
                             }
                             catch (Exception ex)
                             {
