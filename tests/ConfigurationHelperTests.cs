@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace IXRARIO.Platform.Common.Tests
+{
+    /// <summary>
+    /// Each test works on an empty app.exe in a folder of its own; its app.exe.config is what the
+    /// helper reads and writes.
+    /// </summary>
+    public class ConfigurationHelperTests : IDisposable
+    {
+        private readonly string folder_ = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+        private readonly string location_;
+
+        public ConfigurationHelperTests()
+        {
+            Directory.CreateDirectory(folder_);
+            location_ = Path.Combine(folder_, "app.exe");
+            File.WriteAllBytes(location_, new byte[0]);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder_, true);
+        }
+
+        [Fact]
+        public void AppSettingsAreWrittenAndReadWhateverTheKeysCase()
+        {
+            string value;
+
+            ConfigurationHelper.WriteAppSettingsValue(location_, "Server", "alpha");
+            ConfigurationHelper.WriteAppSettingsValue(location_, "SERVER", "beta");
+
+            Assert.Equal("beta", ConfigurationHelper.ReadAppSettingsValue(location_, "server", "none"));
+            Assert.Single(ConfigurationHelper.ReadAppSettings(location_));
+            Assert.Equal("none", ConfigurationHelper.ReadAppSettingsValue(location_, "missing", "none"));
+            Assert.False(ConfigurationHelper.TryReadAppSettingsValue(location_, "missing", "none", out value));
+            Assert.Equal("none", value);
+        }
+
+        [Fact]
+        public void AppSettingsAreConvertedBothWays()
+        {
+            int value;
+
+            ConfigurationHelper.WriteAppSettingsValue<int>(location_, "Port", 8080, Convert.ToString);
+
+            Assert.Equal(8080, ConfigurationHelper.ReadAppSettingsValue<int>(location_, "port", int.Parse, 0));
+            Assert.True(ConfigurationHelper.TryReadAppSettingsValue<int>(location_, "PORT", int.Parse, 0, out value));
+            Assert.Equal(8080, value);
+            Assert.False(ConfigurationHelper.TryReadAppSettingsValue<int>(location_, "missing", int.Parse, -1, out value));
+            Assert.Equal(-1, value);
+        }
+
+        [Fact]
+        public void ConnectionStringsAreWrittenAndReadWhateverTheNamesCase()
+        {
+            string value;
+
+            ConfigurationHelper.WriteConnectionStringsValue(location_, "Main", "Data Source=a");
+            ConfigurationHelper.WriteConnectionStringsValue(location_, "MAIN", "Data Source=b");
+
+            Assert.Equal("Data Source=b", ConfigurationHelper.ReadConnectionStringsValue(location_, "main", "none"));
+            Assert.Equal(1, ConfigurationHelper.ReadConnectionStrings(location_).Count((pair) => { return pair.Key == "Main"; }));
+            Assert.False(ConfigurationHelper.TryReadConnectionStringsValue(location_, "missing", "none", out value));
+            Assert.Equal("none", value);
+        }
+    }
+}
