@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Management;
+using System.Text;
 using IXRARIO.Platform.Common;
 
 namespace Example
@@ -59,6 +62,12 @@ namespace Example
             Console.WriteLine(File.ReadAllText(location + ".config"));
 
             Directory.Delete(folder, true);
+
+            // On these machines WMI is the stand-in in stubs/: the caller adds the instance first.
+            ManagementClass.AddInstance("Win32_Processor", new Dictionary<string, object>() { { "ProcessorId", "BFEBFBFF000906EA" } });
+            string processorId = HWHelper.GetHardwareInfo("Win32_Processor", "ProcessorId");
+            Console.WriteLine("ProcessorId: " + processorId);
+            Console.WriteLine("Hardware hash: " + BitConverter.ToString(HWHelper.GetHardwareHash(Encoding.UTF8, processorId)));
         }
     }
 }
