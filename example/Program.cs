@@ -61,6 +61,18 @@ namespace Example
             Console.WriteLine("connectionStrings main: " + ConfigurationHelper.ReadConnectionStringsValue(location, "main", ""));
             Console.WriteLine(File.ReadAllText(location + ".config"));
 
+            // On these machines DPAPI is the stand-in in stubs/, registered in the executable's .config.
+            string secured = Path.Combine(folder, "secured.exe");
+            File.WriteAllBytes(secured, new byte[0]);
+            File.WriteAllText(secured + ".config",
+                "<configuration><configProtectedData><providers>"
+                + "<remove name=\"DataProtectionConfigurationProvider\" />"
+                + "<add name=\"DataProtectionConfigurationProvider\" type=\"Stubs.DataProtectionConfigurationProvider, Stubs\" />"
+                + "</providers></configProtectedData></configuration>");
+            ConfigurationHelper.WriteAppSettingsValue(secured, "Password", "s3cret", true);
+            Console.WriteLine("protected password: " + ConfigurationHelper.ReadAppSettingsValue(secured, "Password", "", true));
+            Console.WriteLine(File.ReadAllText(secured + ".config"));
+
             Directory.Delete(folder, true);
 
             // On these machines WMI is the stand-in in stubs/: the caller adds the instance first.

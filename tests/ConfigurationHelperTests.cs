@@ -57,6 +57,26 @@ namespace IXRARIO.Platform.Common.Tests
         }
 
         [Fact]
+        public void ProtectedSectionsHoldOnlyCipherTextAndReadBackUnprotected()
+        {
+            // The registration that machine.config holds on Windows, pointed at the DPAPI stand-in.
+            File.WriteAllText(location_ + ".config",
+                "<configuration><configProtectedData><providers>"
+                + "<remove name=\"DataProtectionConfigurationProvider\" />"
+                + "<add name=\"DataProtectionConfigurationProvider\" type=\"Stubs.DataProtectionConfigurationProvider, Stubs\" />"
+                + "</providers></configProtectedData></configuration>");
+
+            ConfigurationHelper.WriteAppSettingsValue(location_, "Password", "s3cret-setting", true);
+            ConfigurationHelper.WriteConnectionStringsValue(location_, "Main", "Password=s3cret-connection", true);
+
+            string text = File.ReadAllText(location_ + ".config");
+            Assert.Contains("<EncryptedData>", text);
+            Assert.DoesNotContain("s3cret", text);
+            Assert.Equal("s3cret-setting", ConfigurationHelper.ReadAppSettingsValue(location_, "password", "none", true));
+            Assert.Equal("Password=s3cret-connection", ConfigurationHelper.ReadConnectionStringsValue(location_, "main", "none", true));
+        }
+
+        [Fact]
         public void ConnectionStringsAreWrittenAndReadWhateverTheNamesCase()
         {
             string value;
