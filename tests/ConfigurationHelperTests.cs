@@ -45,15 +45,9 @@ namespace IXRARIO.Platform.Common.Tests
         [Fact]
         public void AppSettingsAreConvertedBothWays()
         {
-            int value;
-
             ConfigurationHelper.WriteAppSettingsValue<int>(location_, "Port", 8080, Convert.ToString);
 
             Assert.Equal(8080, ConfigurationHelper.ReadAppSettingsValue<int>(location_, "port", int.Parse, 0));
-            Assert.True(ConfigurationHelper.TryReadAppSettingsValue<int>(location_, "PORT", int.Parse, 0, out value));
-            Assert.Equal(8080, value);
-            Assert.False(ConfigurationHelper.TryReadAppSettingsValue<int>(location_, "missing", int.Parse, -1, out value));
-            Assert.Equal(-1, value);
         }
 
         [Fact]

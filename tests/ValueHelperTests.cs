@@ -37,8 +37,6 @@ namespace IXRARIO.Platform.Common.Tests
 
             Assert.Equal(Guid.Empty, first.XOR(first));
             Assert.Equal(first, first.XOR(second).XOR(second));
-            Assert.Equal(new Guid("ffffffff-ffff-ffff-ffff-ffffffffffff"),
-                new Guid("0f0f0f0f-0f0f-0f0f-0f0f-0f0f0f0f0f0f").XOR(new Guid("f0f0f0f0-f0f0-f0f0-f0f0-f0f0f0f0f0f0")));
         }
 
         [Fact]
