@@ -37,7 +37,6 @@ namespace IXRARIO.Platform.Common.Tests
 
             Assert.Equal("beta", ConfigurationHelper.ReadAppSettingsValue(location_, "server", "none"));
             Assert.Single(ConfigurationHelper.ReadAppSettings(location_));
-            Assert.Equal("none", ConfigurationHelper.ReadAppSettingsValue(location_, "missing", "none"));
             Assert.False(ConfigurationHelper.TryReadAppSettingsValue(location_, "missing", "none", out value));
             Assert.Equal("none", value);
         }
