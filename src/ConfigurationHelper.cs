@@ -218,7 +218,7 @@ namespace IXRARIO.Platform.Common
             // 获取配置接口
             Configuration config = GetConfiguration(configLocation);
             // 获取配置区段
-            if (object.ReferenceEquals(section = GetAppSettingsSection(config, true), null))
+            if (object.ReferenceEquals(section = GetAppSettingsSection(config), null))
             {
                 section = new AppSettingsSection();
             }
@@ -310,7 +310,7 @@ namespace IXRARIO.Platform.Common
             // 获取配置接口
             Configuration config = GetConfiguration(configLocation);
             // 获取配置区段
-            if (object.ReferenceEquals(section = GetConnectionStringsSection(config, true), null))
+            if (object.ReferenceEquals(section = GetConnectionStringsSection(config), null))
             {
                 section = new ConnectionStringsSection();
             }

@@ -61,12 +61,18 @@ namespace IXRARIO.Platform.Common.Tests
 
             ConfigurationHelper.WriteAppSettingsValue(location_, "Password", "s3cret-setting", true);
             ConfigurationHelper.WriteConnectionStringsValue(location_, "Main", "Password=s3cret-connection", true);
+            // A later write without protect keeps an already protected section encrypted.
+            ConfigurationHelper.WriteAppSettingsValue(location_, "User", "plain-user");
+            ConfigurationHelper.WriteConnectionStringsValue(location_, "Backup", "Data Source=plain-backup");
 
             string text = File.ReadAllText(location_ + ".config");
             Assert.Contains("<EncryptedData>", text);
             Assert.DoesNotContain("s3cret", text);
+            Assert.DoesNotContain("plain-", text);
             Assert.Equal("s3cret-setting", ConfigurationHelper.ReadAppSettingsValue(location_, "password", "none", true));
             Assert.Equal("Password=s3cret-connection", ConfigurationHelper.ReadConnectionStringsValue(location_, "main", "none", true));
+            Assert.Equal("plain-user", ConfigurationHelper.ReadAppSettingsValue(location_, "user", "none", true));
+            Assert.Equal("Data Source=plain-backup", ConfigurationHelper.ReadConnectionStringsValue(location_, "backup", "none", true));
         }
 
         [Fact]
