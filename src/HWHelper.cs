@@ -16,10 +16,11 @@ namespace IXRARIO.Platform.Common
         public static string GetHardwareInfo(string wmiClassName, string wmiPropertyName)
         {
             StringBuilder buffer = new StringBuilder();
-            ManagementClass managementClass = new ManagementClass(wmiClassName);
+            using ManagementClass managementClass = new ManagementClass(wmiClassName);
+            using ManagementObjectCollection managementObjects = managementClass.GetInstances();
             // Only the first instance whose property read succeeds is used. A null property value
             // appends nothing, so the result may be an empty string.
-            foreach (ManagementObject managementObject in managementClass.GetInstances())
+            foreach (ManagementObject managementObject in managementObjects)
             {
                 try
                 {
@@ -32,6 +33,10 @@ namespace IXRARIO.Platform.Common
                     // 忽略异常信息
                     continue;
                 }
+                finally
+                {
+                    managementObject.Dispose();
+                }
             }
 
             return buffer.ToString();
@@ -42,8 +47,9 @@ namespace IXRARIO.Platform.Common
         public static string GetHardwareInfo(string wmiClassName, string wmiPropertyName, string wmiFlag)
         {
             StringBuilder buffer = new StringBuilder();
-            ManagementClass managementClass = new ManagementClass(wmiClassName);
-            foreach (ManagementObject managementObject in managementClass.GetInstances())
+            using ManagementClass managementClass = new ManagementClass(wmiClassName);
+            using ManagementObjectCollection managementObjects = managementClass.GetInstances();
+            foreach (ManagementObject managementObject in managementObjects)
             {
                 try
                 {
@@ -60,6 +66,10 @@ namespace IXRARIO.Platform.Common
                 {
                     // 忽略异常信息
                     continue;
+                }
+                finally
+                {
+                    managementObject.Dispose();
                 }
             }
 

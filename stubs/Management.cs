@@ -1,6 +1,8 @@
 // Stand-in for WMI (System.Management), which these Linux machines lack. It holds the members that
 // HWHelper calls, over instances that a caller adds in memory with ManagementClass.AddInstance.
+// They hold no WMI connection, so Dispose has nothing to release.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace System.Management
@@ -8,7 +10,7 @@ namespace System.Management
     /// <summary>
     /// A WMI class: its instances are the ones added under its name.
     /// </summary>
-    public class ManagementClass
+    public class ManagementClass : IDisposable
     {
         private static readonly Dictionary<string, List<ManagementObject>> instances_ =
             new Dictionary<string, List<ManagementObject>>(StringComparer.OrdinalIgnoreCase);
@@ -40,25 +42,51 @@ namespace System.Management
         /// <summary>
         /// The instances added so far, in the order they were added; none for an unknown class.
         /// </summary>
-        public IEnumerable<ManagementObject> GetInstances()
+        public ManagementObjectCollection GetInstances()
         {
             lock (instances_)
             {
                 List<ManagementObject> instances;
                 if (instances_.TryGetValue(className_, out instances) == false)
                 {
-                    return new ManagementObject[0];
+                    return new ManagementObjectCollection(new ManagementObject[0]);
                 }
 
-                return instances.ToArray();
+                return new ManagementObjectCollection(instances.ToArray());
             }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
+    /// The instances of a WMI class, as GetInstances found them.
+    /// </summary>
+    public class ManagementObjectCollection : IEnumerable, IDisposable
+    {
+        private readonly ManagementObject[] instances_;
+
+        internal ManagementObjectCollection(ManagementObject[] instances)
+        {
+            instances_ = instances;
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return instances_.GetEnumerator();
+        }
+
+        public void Dispose()
+        {
         }
     }
 
     /// <summary>
     /// One instance of a WMI class.
     /// </summary>
-    public class ManagementObject
+    public class ManagementObject : IDisposable
     {
         private readonly Dictionary<string, object> properties_;
 
@@ -82,6 +110,10 @@ namespace System.Management
 
                 return value;
             }
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
