@@ -53,11 +53,11 @@ namespace IXRARIO.Platform.Common
         /// Creates the instance once. Later calls return without invoking the initializer or
         /// reading arguments.
         /// </summary>
-        internal static void Initialize(Func<Delegate> initializerGeter, params object[] arguments)
+        internal static void Initialize(Func<Delegate> initializerGetter, params object[] arguments)
         {
-            if (ReferenceEquals(initializerGeter, null))
+            if (ReferenceEquals(initializerGetter, null))
             {
-                throw new ArgumentNullException("initializerGeter");
+                throw new ArgumentNullException("initializerGetter");
             }
 
             // Double-checked locking: the unlocked test keeps later calls cheap; the locked test
@@ -69,7 +69,7 @@ namespace IXRARIO.Platform.Common
                     if (ReferenceEquals(instance_, null))
                     {
                         // Runs IT's static constructor first, so any handlers it adds to the
-                        // Initialize event are in place before initializerGeter reads the
+                        // Initialize event are in place before initializerGetter reads the
                         // delegate.
                         Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(IT).TypeHandle);
 
@@ -92,7 +92,7 @@ namespace IXRARIO.Platform.Common
                                 }
                             }
 
-                            initializerGeter().DynamicInvoke(realArguments);
+                            initializerGetter().DynamicInvoke(realArguments);
 
                             // If a handler leaves null or an object of another type in slot 0,
                             // instance_ stays null, and the next call tries again.
