@@ -1,6 +1,5 @@
 using Guid = System.Guid;
 using Exception = System.Exception;
-using Converter = System.Converter<object, object>;
 using ArgumentNullException = System.ArgumentNullException;
 using Array = System.Array;
 using Convert = System.Convert;

@@ -80,7 +80,7 @@ namespace IXRARIO.Platform.Common
             // The method found must match the delegate type's signature, or CreateDelegate throws.
             var @delegate = Delegate.CreateDelegate(method.GetType(), chain, chain.GetType().GetMethod(method.Method.Name));
 
-            return DelegateHelper.DynamicInvoke(@delegate, (object[])null);
+            return DelegateHelper.DynamicInvoke(@delegate, null);
         }
 
         protected static object InvokeMethod<U>(T chain, Func<U, object> method, U argument, object defaultResult)

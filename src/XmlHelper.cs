@@ -262,7 +262,7 @@ namespace IXRARIO.Platform.Common
             catch (Exception ex)
             {
                 exception = ex;
-                result = false; ;
+                result = false;
             }
             finally
             {
