@@ -153,7 +153,7 @@ namespace IXRARIO.Platform.Common
         }
 
         /// <summary>
-        /// 读取AppSittings配置区段中指定配置项的值
+        /// 读取AppSettings配置区段中指定配置项的值
         /// </summary>
         public static bool TryReadAppSettingsValue(string configLocation, string key, string defValue, out string value, bool unprotect = false)
         {
@@ -203,7 +203,7 @@ namespace IXRARIO.Platform.Common
         }
 
         /// <summary>
-        /// 写入指定类型的配置值到AppSettins配置区段中
+        /// 写入指定类型的配置值到AppSettings配置区段中
         /// </summary>
         public static void WriteAppSettingsValue<T>(string configLocation, string key, T value, Func<T, string> converter, bool protect = false)
         {

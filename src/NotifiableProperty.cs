@@ -40,7 +40,7 @@ namespace IXRARIO.Platform.Common
         /// boxed for the checks.
         /// </summary>
         protected bool SetProperty<T>(string propertyName, ref T oldValue, T newValue)
-        {            
+        {
             // 检查属性值修改
             bool isChanged = object.ReferenceEquals(oldValue, null) && (object.ReferenceEquals(newValue, null) == false);
             isChanged = isChanged || ((object.ReferenceEquals(oldValue, null) == false) && object.ReferenceEquals(newValue, null));
@@ -48,7 +48,8 @@ namespace IXRARIO.Platform.Common
             // change.
             isChanged = isChanged || ((object.ReferenceEquals(oldValue, null) == false) && (object.ReferenceEquals(newValue, null) == false) && (oldValue.Equals(newValue) == false));
 
-            if(isChanged == true)            {
+            if(isChanged == true)
+            {
                 // 更新属性值
                 oldValue = newValue;
                 // 通知属性被修改
